@@ -1,0 +1,6 @@
+public enum HAlignment
+{
+	Left,
+	Right,
+	Center,
+}

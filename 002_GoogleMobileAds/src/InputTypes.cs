@@ -1,0 +1,6 @@
+public enum InputTypes
+{
+	TOUCHED,
+	SLIDED,
+	FLICKED
+}

@@ -1,0 +1,9 @@
+public enum PackTypes
+{
+	NONE,							// DO NOT USE
+	MISSION,
+	SINGLEPLAYER,
+	VSCOMP,
+	VSHUMAN,
+
+}

@@ -1,0 +1,6 @@
+public enum VAlignment
+{
+	Top,
+	Bottom,
+	Center,
+}
