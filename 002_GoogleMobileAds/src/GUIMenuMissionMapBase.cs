@@ -237,7 +237,7 @@ public class GUIMenuMissionMapBase : MonoBehaviour
                     }
                 }
             }
-            if (data.InputType == InputTypes.TAP)
+            if (data.InputType == InputTypes.TOUCHED)
             {
                 if (flickOrClick == false)
                 {
