@@ -51,7 +51,7 @@ namespace UnityEngine
             GameObject copy = source.CloneHierarchy(map, null);
             copy.name = source.name + "(Clone)";
             copy.transform.localPosition = source.transform.position;
-            foreach (KeyValuePair<Object, Object> pair in map) ((Component)pair.Value).RemapReferences(map);
+            foreach (Object o in map.Values.ToArray()) if (o is Component) ((Component)o).RemapReferences(map);
             copy.Register(true);
             Engine.AwakeHierarchy(copy);
             return original is Component ? map[original] : copy;
