@@ -31,7 +31,7 @@ public class Player
     void Stop()
     {
         if (Quit) return;
-        Engine.Broadcast("OnApplicationQuit", null);
+        Engine.ApplicationQuit();
         Quit = true;
     }
 

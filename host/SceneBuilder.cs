@@ -16,18 +16,18 @@ public static class SceneBuilder
         return new Material { name = "Blank", mainTexture = new Texture { width = size, height = size } };
     }
 
-    static GameObject Node(string name, Transform parent, float x, float y, float z = 0)
+    static GameObject Node(string name, Transform parent, float x, float y, float z = 0, float w = 1, float h = 1)
     {
         GameObject go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent;
         go.transform.position = new Vector3(x, y, z);
+        go.transform.localScale = new Vector3(w, h, 1);
+        if (parent != null) go.transform.parent = parent;
         return go;
     }
 
     static GameObject Quad(string name, Transform parent, float x, float y, float w, float h, float z = 0)
     {
-        GameObject go = Node(name, parent, x, y, z);
-        go.transform.localScale = new Vector3(w, h, 1);
+        GameObject go = Node(name, parent, x, y, z, w, h);
         go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
         go.AddComponent<MeshRenderer>().sharedMaterial = Blank(64);
         return go;

@@ -95,8 +95,9 @@ namespace UnityEngine
         {
             Time.deltaTime = 1f / FramesPerSecond;
             Time.time += Time.deltaTime;
-            foreach (MonoBehaviour b in behaviours.ToArray())
-                if (Live(b) && b.awoken && !b.started) { b.started = true; Call(b, "Start", null); }
+            // New behaviours start before their first Update, deeper objects first.
+            foreach (MonoBehaviour b in behaviours.Where(b => Live(b) && b.awoken && !b.started).OrderByDescending(b => Depth(b.transform)).ToArray())
+                if (!b.started) { b.started = true; Call(b, "Start", null); }
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (Live(b) && b.started) Call(b, "Update", null);
             foreach (Coroutine co in coroutines.ToArray())
@@ -120,6 +121,13 @@ namespace UnityEngine
             Input.Clear();
         }
 
+        static int Depth(Transform t)
+        {
+            int depth = 0;
+            for (Transform p = t.parent; p != null; p = p.parent) depth++;
+            return depth;
+        }
+
         public static void Broadcast(string message, object value)
         {
             foreach (MonoBehaviour b in behaviours.ToArray()) if (Live(b)) Call(b, message, value);
@@ -128,6 +136,13 @@ namespace UnityEngine
         public static void Quit()
         {
             QuitRequested = true;
+        }
+
+        // The application ends: scripts hear OnApplicationQuit, then the preferences are saved.
+        public static void ApplicationQuit()
+        {
+            Broadcast("OnApplicationQuit", null);
+            PlayerPrefs.Save();
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
