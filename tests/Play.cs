@@ -42,6 +42,19 @@ public static class Play
         return go != null && !go.GetComponent<GUIButton>().IsDisabled();
     }
 
+    // Presses a colour of player one (the best one when none is given) and waits for the answer.
+    public static void Press(Session s, int color = 0)
+    {
+        s.Do("click " + Button(color == 0 ? BestColor(Tile.Type.Player1) : color));
+        Settle(s);
+    }
+
+    // Waits until a side may move again or the game has ended.
+    public static void Settle(Session s)
+    {
+        for (int i = 0; i < 40 && !GUIGame.getInstance().isEndgame && !Enabled(Button(1)) && !Enabled(Button(1, true)); i++) s.Do("wait 0.5");
+    }
+
     // Presses the best colour for whichever side may move until the end screen shows.
     public static int ToEnd(Session s, int maxMoves = 80)
     {
@@ -51,7 +64,7 @@ public static class Play
             if (Enabled(Button(1))) s.Do("click " + Button(BestColor(Tile.Type.Player1)));
             else if (Enabled(Button(1, true))) s.Do("click " + Button(BestColor(Tile.Type.Player2), true));
             moves++;
-            s.Do("wait 0.5");
+            Settle(s);
         }
         s.Do("wait 2");
         return moves;
