@@ -71,7 +71,8 @@ public static class SceneBuilder
         if (initialStatics == null)
         {
             initialStatics = new Dictionary<FieldInfo, object>();
-            foreach (Type t in typeof(GameLoop).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            // The Java classes' stand-ins are the device's and the store's, outside the app: they keep theirs.
+            foreach (Type t in typeof(GameLoop).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && t.GetCustomAttribute<AndroidJavaStandInAttribute>() == null))
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = Fresh(f.GetValue(null));
             return;
