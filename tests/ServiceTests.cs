@@ -58,6 +58,10 @@ public class ServiceTests
             {
                 Assert.True(StorageManager.isNoAds());
                 Assert.Null(AdvertisingManager.GetInstance().banner);
+                PlayerPrefs.DeleteAll();
+                GUIMenuMain.ShopCallback(null);
+                Assert.Contains("Billing: purchase no_ads paid", s.Do("wait 0.1"));
+                Assert.True(StorageManager.isNoAds());
             }
             BillingStandIn.MarkPaid(InAppBillingManager.PRODUCT_MISSION_PACK_56);
             using (Session s = new Session())
