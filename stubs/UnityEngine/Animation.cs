@@ -100,8 +100,6 @@ namespace UnityEngine
             get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; }
         }
 
-        public bool isPlaying { get { return current != null; } }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             states[newName] = new AnimationState { name = newName, clip = clip };
@@ -125,8 +123,6 @@ namespace UnityEngine
             if (this[name] == null) return;
             if (current == null) Play(name); else queued.Enqueue(name);
         }
-
-        public void Stop() { current = null; queued.Clear(); }
 
         internal void Advance(float dt)
         {

@@ -106,7 +106,6 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public bool activeInHierarchy
         {
@@ -261,7 +260,6 @@ namespace UnityEngine
         public Collider collider { get { return gameObject.collider; } }
         public Animation animation { get { return gameObject.animation; } }
         public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -326,8 +324,6 @@ namespace UnityEngine
         {
             return Engine.StartCoroutine(this, routine);
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Coroutine
@@ -417,8 +413,6 @@ namespace UnityEngine
             get { return m_parent == null ? localRotation : Quaternion.Euler(m_parent.rotation.eulerAngles + localEulerAngles); }
             set { localEulerAngles = m_parent == null ? value.eulerAngles : value.eulerAngles - m_parent.rotation.eulerAngles; }
         }
-
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public int childCount { get { return children.Count; } }
 

@@ -76,7 +76,6 @@ namespace UnityEngine
         static void Set(string key, object value) { values[key] = JsonSerializer.SerializeToElement(value); }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)

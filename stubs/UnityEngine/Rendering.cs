@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class MeshRenderer : Renderer { }
