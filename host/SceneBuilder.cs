@@ -299,7 +299,7 @@ public static class SceneBuilder
         GameObject[] packButtons = new GameObject[6];
         for (int i = 0; i < 6; i++)
         {
-            GUIButton b = Button<GUIButton>("Mission_Pack_" + (i + 1), packs.transform, 200 * i, y, 0, 40, 40);
+            GUIButton b = Button<GUIButton>("Mission_Pack_" + (i + 1), packs.transform, 200 * i, y, 0, 1, 1);
             GUIMissionPack pack = b.gameObject.AddComponent<GUIMissionPack>();
             pack.missionPackNumber = i + 1;
             pack.animatedBackground1 = Quad("Pack_Background", b.transform, 200 * i, y, 50, 50, 1);
