@@ -42,6 +42,12 @@ public class Mission
 		TextAsset xml = (TextAsset)Resources.Load("Missions/" + levelPack + "_" + string.Format("{0:00}", levelId));
 		if (xml != null)
 		{
+			// The board, start fields and tutorial are read as a game field's; the rest here.
+			GameField field = new GameField(xml, levelId);
+			boardColors = field.BoardColors;
+			startField = field.StartField;
+			startFieldEnemy = field.StartFieldEnemy;
+			tutorialName = field.TutorialName;
 			LoadFromXml(xml.text);
 		}
 	}
@@ -69,14 +75,6 @@ public class Mission
 					moveThresholds[i] = Convert.ToInt32(reader.GetAttribute("s" + (i + 1)));
 				}
 			}
-			else if (reader.Name == "StartField")
-			{
-				startField = new Point(Convert.ToInt32(reader.GetAttribute("x")), Convert.ToInt32(reader.GetAttribute("y")));
-			}
-			else if (reader.Name == "StartFieldEnemy")
-			{
-				startFieldEnemy = new Point(Convert.ToInt32(reader.GetAttribute("x")), Convert.ToInt32(reader.GetAttribute("y")));
-			}
 			else if (reader.Name == "Collect")
 			{
 				int color = Convert.ToInt32(reader.GetAttribute("color"));
@@ -87,28 +85,9 @@ public class Mission
 			{
 				targetPosPoints.Add(new Point(Convert.ToInt32(reader.GetAttribute("x")), Convert.ToInt32(reader.GetAttribute("y"))));
 			}
-			else if (reader.Name == "Tutorial")
-			{
-				tutorialName = reader.ReadElementContentAsString().Trim();
-			}
 			else if (reader.Name == "PopUpTutorial")
 			{
 				popUpTutorialName = reader.ReadElementContentAsString().Trim();
-			}
-			else if (reader.Name == "Board")
-			{
-				int width = Convert.ToInt32(reader.GetAttribute("w"));
-				int height = Convert.ToInt32(reader.GetAttribute("h"));
-				string data = reader.ReadElementContentAsString().Replace("\r", string.Empty).Replace("\n", string.Empty).Replace(" ", string.Empty);
-				boardColors = new int[height][];
-				for (int h = 0; h < height; ++h)
-				{
-					boardColors[h] = new int[width];
-					for (int w = 0; w < width; ++w)
-					{
-						boardColors[h][w] = Convert.ToInt32(data[h * width + w].ToString());
-					}
-				}
 			}
 		}
 	}

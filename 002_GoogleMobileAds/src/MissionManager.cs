@@ -162,7 +162,15 @@ public static class MissionManager
 		if (HasEnemy())
 		{
 			Board board = GameLoop.getGameLoop().GetBoard();
+			List<int> left = board.GetColorsLeftCount();
 			board.CollectAllLeftColors(!isP1);
+			for (int i = 0; i < left.Count; i++)
+			{
+				if (left[i] > 0)
+				{
+					CollectColor(i + 1, left[i], !isP1);
+				}
+			}
 			board.ForcePaintBoard();
 		}
 
