@@ -12,7 +12,7 @@ public class InAppBillingManager : MonoBehaviour {
 	public const string PRODUCT_NO_ADS = "no_ads";
 	public const string PRODUCT_MISSION_PACK_56 = "mission_pack_5_6";
 
-	// The store's licence key of the app belongs here; this placeholder opens no store.
+	// The app's licence key from the store belongs here; this is a placeholder.
 	private const string PUBLIC_KEY = "PUBLIC_KEY_PLACEHOLDER";
 
 	private static InAppBillingManager instance;

@@ -59,11 +59,6 @@ public static class BillingStandIn
 		return paid.Contains(productId);
 	}
 
-	public static bool getProductTitle(string productId)
-	{
-		return false;
-	}
-
 	public static void startPlayStore()
 	{
 		Debug.Log("Billing: store page opened");

@@ -7,7 +7,6 @@ namespace GoogleMobileAds.Common
 
   internal class StandInAdClient : IGoogleMobileAdsBannerClient, IGoogleMobileAdsInterstitialClient
   {
-    public bool BannerCreated { get; private set; }
     public bool BannerShown { get; private set; }
     public bool Loaded { get; private set; }
     public int InterstitialsShown { get; private set; }
@@ -15,7 +14,6 @@ namespace GoogleMobileAds.Common
     public void CreateBannerView(string adUnitId, AdSize adSize, AdPosition position)
     {
       Debug.Log("Ads: banner created " + adUnitId);
-      BannerCreated = true;
     }
 
     public void LoadAd(AdRequest request)
@@ -39,7 +37,7 @@ namespace GoogleMobileAds.Common
     public void DestroyBannerView()
     {
       Debug.Log("Ads: banner removed");
-      BannerShown = BannerCreated = false;
+      BannerShown = false;
     }
 
     public void CreateInterstitialAd(string adUnitId)

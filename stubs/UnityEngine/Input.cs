@@ -5,13 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
-        public int fingerId;
         public TouchPhase phase;
         public Vector2 position;
         public Vector2 deltaPosition;
@@ -54,15 +53,12 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin;
-        public Vector3 direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public class Camera : Behaviour
@@ -102,7 +98,6 @@ namespace UnityEngine
                     {
                         best = p.z;
                         hitInfo.collider = c;
-                        hitInfo.point = new Vector3(ray.origin.x, ray.origin.y, p.z);
                     }
                 }
             }
@@ -115,7 +110,6 @@ namespace UnityEngine
     public class TouchScreenKeyboard
     {
         public string text;
-        public bool active = true;
 
         // The keyboard last opened: the host types into it.
         public static TouchScreenKeyboard Last { get; private set; }

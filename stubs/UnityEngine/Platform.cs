@@ -110,7 +110,6 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
-        public string url;
         public string text = string.Empty;
         public string error;
         public bool isDone;
@@ -120,7 +119,6 @@ namespace UnityEngine
             string baseUrl = Environment.GetEnvironmentVariable("WWW_BASE_URL");
             if (!string.IsNullOrEmpty(baseUrl))
                 url = new Uri(new Uri(baseUrl), new Uri(url).PathAndQuery).ToString();
-            this.url = url;
             try
             {
                 HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form.fields) });
@@ -145,9 +143,7 @@ namespace UnityEngine
 
     public class AndroidJavaObject
     {
-        public readonly string className;
-
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

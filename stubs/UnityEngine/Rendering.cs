@@ -91,10 +91,8 @@ namespace UnityEngine
     {
         public float duration = 1f;
         public bool enableEmission = true;
-        public int particleCount;
-
-        public void Emit(int count) { particleCount += count; }
-        public void Clear() { particleCount = 0; }
+        public void Emit(int count) { }
+        public void Clear() { }
     }
 
     public class AudioClip : Object
