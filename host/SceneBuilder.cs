@@ -3,14 +3,10 @@
 // placeholders; buttons are quads with a box collider.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static class SceneBuilder
 {
-    public const float ScreenStart = 0, ScreenInfo = -100, ScreenGameMode = 100, ScreenMapBase = 200, ScreenMap = 300, ScreenGame = 400;
-
     static Material Blank(int size)
     {
         return new Material { name = "Blank", mainTexture = new Texture { width = size, height = size } };
@@ -30,6 +26,14 @@ public static class SceneBuilder
         GameObject go = Node(name, parent, x, y, z, w, h);
         go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
         go.AddComponent<MeshRenderer>().sharedMaterial = Blank(64);
+        return go;
+    }
+
+    // A container the game places children in: an unscaled node whose art is a child quad.
+    static GameObject Panel(string name, Transform parent, float x, float y, float w, float h, float z = 0)
+    {
+        GameObject go = Node(name, parent, x, y, z);
+        Quad(name + "_Art", go.transform, x, y, w, h, z);
         return go;
     }
 
@@ -63,44 +67,19 @@ public static class SceneBuilder
         return new AudioClip { name = name, length = length };
     }
 
-    static Dictionary<FieldInfo, object> initialStatics;
-
-    // Static state of the game's classes starts anew with each scene, as in a fresh process.
-    static void ResetGameStatics()
-    {
-        if (initialStatics == null)
-        {
-            initialStatics = new Dictionary<FieldInfo, object>();
-            // The Java classes' stand-ins are the device's and the store's, outside the app: they keep theirs.
-            foreach (Type t in typeof(GameLoop).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && t.GetCustomAttribute<AndroidJavaStandInAttribute>() == null))
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = Fresh(f.GetValue(null));
-            return;
-        }
-        foreach (KeyValuePair<FieldInfo, object> pair in initialStatics) pair.Key.SetValue(null, Fresh(pair.Value));
-    }
-
-    static object Fresh(object value)
-    {
-        if (value is Array) return ((Array)value).Clone();
-        if (value is System.Collections.ICollection) return Activator.CreateInstance(value.GetType());
-        return value;
-    }
-
     public static void Build()
     {
         Engine.Reset();
-        ResetGameStatics();
 
         // Cameras
-        GameObject uiCam = Node("UICamera", null, 0, ScreenStart, -10);
+        GameObject uiCam = Node("UICamera", null, 0, GUIBase.CAM_POS_START_UI, -10);
         Camera uiCamera = uiCam.AddComponent<Camera>();
         uiCam.AddComponent<Animation>();
-        GameObject bgCam = Node("BackgroundCamera", null, 0, ScreenStart, -20);
+        GameObject bgCam = Node("BackgroundCamera", null, 0, GUIBase.CAM_POS_START_BG, -20);
         Camera bgCamera = bgCam.AddComponent<Camera>();
         bgCam.AddComponent<Animation>();
-        Camera gameCamera = Node("GameCamera", null, 0, ScreenGame, -10).AddComponent<Camera>();
-        Node("GameBoard", null, 0, ScreenGame);
+        Camera gameCamera = Node("GameCamera", null, 0, GUIBase.CAM_POS_GAME_UI, -10).AddComponent<Camera>();
+        Node("GameBoard", null, 0, GUIBase.CAM_POS_GAME_UI);
 
         // Prefabs of the board
         Tile tilePrefab = BuildTilePrefab();
@@ -200,14 +179,14 @@ public static class SceneBuilder
         {
             Tutorial tutorial = Node("Tutorial_" + kind.name, parent, 0, 0).AddComponent<Tutorial>();
             tutorial.tutorialName = kind.name;
-            GameObject first = Quad("Tutorial_" + kind.name + "_Step1", null, 0, ScreenGame + 30, 40, 10, -3);
+            GameObject first = Quad("Tutorial_" + kind.name + "_Step1", null, 0, GUIBase.CAM_POS_GAME_UI + 30, 40, 10, -3);
             TutorialStep step1 = first.AddComponent<TutorialStep>();
             step1.actionToPerform = new Tile.Type[] { Tile.Type.Roses };
             TutorialAddBangsForColor bangs = first.AddComponent<TutorialAddBangsForColor>();
             bangs.bangPrefab = bang;
             bangs.tilePrefab = tilePrefab;
             bangs.colors = new Tile.Type[] { Tile.Type.Roses };
-            GameObject last = Quad("Tutorial_" + kind.name + "_Step2", null, 0, ScreenGame + 30, 40, 10, -3);
+            GameObject last = Quad("Tutorial_" + kind.name + "_Step2", null, 0, GUIBase.CAM_POS_GAME_UI + 30, 40, 10, -3);
             FinalQuickTutorialStep step2 = last.AddComponent<FinalQuickTutorialStep>();
             step2.actionToPerform = new Tile.Type[] { Tile.Type.Grass, Tile.Type.Water, Tile.Type.Wheat, Tile.Type.Candy, Tile.Type.Stone, Tile.Type.Roses };
             step2.tutType = kind.type;
@@ -223,6 +202,8 @@ public static class SceneBuilder
         PopUpTutorial popUp = go.AddComponent<PopUpTutorial>();
         popUp.name = name;
         Button("GUI_Button_PopUp_Continue", go.transform, 0, -20, 2);
+        // The panel covers the screen and takes the touches behind it.
+        Quad("PopUp_Modal_Layer", go.transform, 0, 0, 200, 120, 2.5f).AddComponent<BoxCollider>();
         AnimationClip fade = new AnimationClip();
         fade.SetCurve(string.Empty, typeof(Transform), "localScale.x", AnimationCurve.EaseInOut(0, 80, 0.3f, 0));
         fade.AddEvent(new AnimationEvent { time = 0.3f, functionName = "RemovePopup" });
@@ -233,7 +214,7 @@ public static class SceneBuilder
 
     static void BuildMainMenu()
     {
-        float y = ScreenStart;
+        float y = GUIBase.CAM_POS_START_UI;
         GUIMenuMain menu = Node("Menu_Main", null, 0, y).AddComponent<GUIMenuMain>();
         Transform t = menu.transform;
         menu.guiElementStart = Button("GUI_Button_Start", t, 0, y + 10);
@@ -254,7 +235,7 @@ public static class SceneBuilder
 
     static void BuildInfoMenu()
     {
-        float y = ScreenInfo;
+        float y = GUIBase.CAM_POS_INFO_UI;
         GUIMenuInfo menu = Node("Menu_Info", null, 0, y).AddComponent<GUIMenuInfo>();
         Transform t = menu.transform;
         menu.guiElementBack = Button("GUI_Button_Info_Back", t, -60, y + 38);
@@ -271,7 +252,7 @@ public static class SceneBuilder
 
     static void BuildGameModeMenu()
     {
-        float y = ScreenGameMode;
+        float y = GUIBase.CAM_POS_GAME_MODE_UI;
         GUIMenuGameMode menu = Node("Menu_GameMode", null, 0, y).AddComponent<GUIMenuGameMode>();
         Transform t = menu.transform;
         menu.guiElementBack = Button("GUI_Button_GameMode_Back", t, -60, y + 38);
@@ -285,7 +266,7 @@ public static class SceneBuilder
 
     static void BuildMissionMapBase()
     {
-        float y = ScreenMapBase;
+        float y = GUIBase.CAM_POS_MISSION_MAP_BASE_UI;
         GUIMenuMissionMapBase map = Node("Menu_Mission_Map_Base", null, 0, y).AddComponent<GUIMenuMissionMapBase>();
         Transform t = map.transform;
         map.guiElementBack = Button("GUI_Button_MapBase_Back", t, -60, y + 38);
@@ -347,7 +328,7 @@ public static class SceneBuilder
 
     static void BuildMissionMap()
     {
-        float y = ScreenMap;
+        float y = GUIBase.CAM_POS_MISSION_MAP_UI;
         GUIMenuMissionMap map = Node("Menu_Mission_Map", null, 0, y).AddComponent<GUIMenuMissionMap>();
         map.guiElementBack = Button("GUI_Button_Map_Back", map.transform, -66, y + 43, 0, 8, 6);
         GameObject container = Node("Level_Select", null, 0, 0);
@@ -366,13 +347,13 @@ public static class SceneBuilder
 
     static void BuildGameGUI()
     {
-        float y = ScreenGame;
+        float y = GUIBase.CAM_POS_GAME_UI;
         GUIGame game = Node("Menu_Game", null, 0, y).AddComponent<GUIGame>();
         Transform t = game.transform;
         game.guiElementShare = Button("GUI_Button_Game_Share", t, 62, y + 43, 0, 8, 6);
         game.guiElementPause = Button("GUI_Button_Pause", t, 62, y + 35, 0, 8, 6);
 
-        game.guiElementPauseMenu = Quad("Pause_Menu", t, 0, y, 60, 40, -5);
+        game.guiElementPauseMenu = Panel("Pause_Menu", t, 0, y, 60, 40, -5);
         Transform pause = game.guiElementPauseMenu.transform;
         game.guiElementPauseBack = Button("GUI_Button_Pause_Back", pause, -20, y - 5, -6);
         game.guiElementPauseRestart = Button("GUI_Button_Pause_Restart", pause, 0, y - 5, -6);
@@ -390,10 +371,10 @@ public static class SceneBuilder
             b2.isPlayerTwo = true;
         }
 
-        game.guiElementPercentPlayer1 = Quad("Percent_Player1", t, -45, y + 30, 20, 8);
-        game.guiElementPercentPlayer2 = Quad("Percent_Player2", t, 45, y + 30, 20, 8);
-        game.guiElementXY = Quad("Moves_XY", t, 0, y + 30, 30, 8);
-        game.guiElementSingleX = Quad("Moves_X", t, 0, y + 30, 15, 8);
+        game.guiElementPercentPlayer1 = Panel("Percent_Player1", t, -45, y + 30, 20, 8);
+        game.guiElementPercentPlayer2 = Panel("Percent_Player2", t, 45, y + 30, 20, 8);
+        game.guiElementXY = Panel("Moves_XY", t, 0, y + 30, 30, 8);
+        game.guiElementSingleX = Panel("Moves_X", t, 0, y + 30, 15, 8);
         game.guiElementMission = Node("Mission_Goals", t, -62, y + 20);
         GameObject progress = Node("Mission_Progress", null, 0, 0);
         GUIMissionProgress missionProgress = progress.AddComponent<GUIMissionProgress>();
@@ -408,12 +389,12 @@ public static class SceneBuilder
         game.prefabSplashReachPoint = Prefab(Quad("Splash_ReachPoint", null, 0, 0, 60, 10));
         game.prefabSplashReachPointVsC = Prefab(Quad("Splash_ReachPointVsC", null, 0, 0, 60, 10));
 
-        game.guiElementEndGame = Quad("End_Game", t, 0, y, 70, 50, -7);
+        game.guiElementEndGame = Panel("End_Game", t, 0, y, 70, 50, -7);
         Transform end = game.guiElementEndGame.transform;
         game.guiElementEndGameBack = Button("GUI_Button_End_Back", end, -20, y - 20, -8);
         game.guiElementEndGameRestart = Button("GUI_Button_End_Restart", end, 0, y - 20, -8);
         game.guiElementEndGameNext = Button("GUI_Button_End_Next", end, 20, y - 20, -8);
-        game.guiElementEndBG = Node("End_Game_BG", end, 0, y + 5, -8);
+        game.guiElementEndBG = Node("End_Game_BG", end, 0, y, -8);
         game.prefabPlayer1Won = Prefab(Quad("Player1_Won", null, 0, 0, 50, 20));
         game.prefabPlayer2Won = Prefab(Quad("Player2_Won", null, 0, 0, 50, 20));
         game.prefabDraw = Prefab(Quad("Draw", null, 0, 0, 50, 20));

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +28,7 @@ public sealed class Session : IDisposable
         Console.SetOut(Log);
         PlayerPrefs.Load(PrefsFile);
         UnityEngine.Random.InitState(seed);
+        GameStatics.Reset();
         SceneBuilder.Build();
         Player = new Player(Log);
         Player.Frames(2);
@@ -45,6 +49,34 @@ public sealed class Session : IDisposable
     {
         Console.SetOut(console);
         Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+    }
+}
+
+// Static state of the game's classes starts anew with each session, as in a fresh process: the
+// first values are taken when the tests load, before any test changes them.
+public static class GameStatics
+{
+    static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
+
+    [ModuleInitializer]
+    internal static void Take()
+    {
+        // The Java classes' stand-ins are the device's and the store's, outside the app: they keep theirs.
+        foreach (Type t in typeof(GameLoop).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && t.GetCustomAttribute<AndroidJavaStandInAttribute>() == null))
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) initial[f] = Fresh(f.GetValue(null));
+    }
+
+    public static void Reset()
+    {
+        foreach (KeyValuePair<FieldInfo, object> pair in initial) pair.Key.SetValue(null, Fresh(pair.Value));
+    }
+
+    static object Fresh(object value)
+    {
+        if (value is Array) return ((Array)value).Clone();
+        if (value is System.Collections.ICollection) return Activator.CreateInstance(value.GetType());
+        return value;
     }
 }
 
