@@ -112,7 +112,7 @@ public class GameTests
         using (Session s = new Session())
         {
             s.Do("click GUI_Button_Start", "click GUI_Button_Missions", "click Mission_Pack_1", "click Mission 0", "wait 1");
-            s.Do("click GUI_Button_Pause");
+            Assert.Contains("text: 1-1", s.Do("click GUI_Button_Pause", "look"));
             Assert.True(GUIGame.getInstance().isPaused);
             Assert.True(GameObject.Find("GUI_Button_Pause_Next").GetComponent<GUIButton>().IsDisabled());
             s.Do("click GUI_Button_Pause");

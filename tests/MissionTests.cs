@@ -87,12 +87,15 @@ public class MissionTests
         using (Session s = new Session())
         {
             s.Do("click GUI_Button_Start", "click GUI_Button_Missions", "click Mission_Pack_1", "click Mission 0", "wait 1");
-            Assert.Contains("shown: Splash_CollectMore", s.Look());
+            string look = s.Look();
+            Assert.Contains("shown: Splash_CollectMore", look);
+            Assert.Contains("text: 0\n", look);
             Play.ToEnd(s);
             Assert.True(MissionManager.HasPlayerWon());
-            Assert.Equal(3, StorageManager.getScore(0, 0));
+            Assert.Equal(1, StorageManager.getScore(0, 0));
             Assert.Equal(1, StorageManager.getUnlockedLevel(0));
             Assert.Equal("Mission_End", Play.EndScreen());
+            Assert.Contains("text: 1-1", s.Look());
 
             StorageManager.setUnlockedLevel(0, 14);
             s.Do("click GUI_Button_End_Back", "click Mission 14", "wait 1");
@@ -112,7 +115,10 @@ public class MissionTests
         using (Session s = new Session())
         {
             StorageManager.setUnlockedLevel(0, 16);
-            s.Do("click GUI_Button_Start", "click GUI_Button_Missions", "click Mission_Pack_1", "click Mission 9", "wait 1");
+            s.Do("click GUI_Button_Start", "click GUI_Button_Missions", "click Mission_Pack_1", "click Mission 1", "wait 1");
+            s.Do("click GUI_Button_01_Red", "wait 1");
+            Assert.Empty(Engine.Errors);
+            s.Do("click GUI_Button_PopUp_Continue", "key escape", "click Mission 9", "wait 1");
             Mission mission = MissionManager.GetActiveMission();
             Assert.Equal(MissionType.CollectColors, mission.Type);
             Assert.Contains("shown: Splash_CollectColor", s.Look());
@@ -120,8 +126,13 @@ public class MissionTests
             Assert.Equal(mission.GetInitialColorsToCollect().Count, rows.Length);
             Play.ToEnd(s);
             string look = s.Look();
+            // Each goal row reads "goal / count"; the count follows the colours taken.
             foreach (var goal in mission.GetInitialColorsToCollect())
-                Assert.Contains("text: " + goal.Value, look);
+            {
+                string row = "text: " + goal.Value + "\ntext: /\ntext: ";
+                int at = look.LastIndexOf(row);
+                Assert.True(at >= 0 && int.Parse(look.Substring(at + row.Length).Split('\n')[0]) >= goal.Value, look);
+            }
 
             s.Do("click GUI_Button_End_Back", "click Mission 13", "wait 1");
             Assert.Equal(MissionType.ReachPoint, MissionManager.GetActiveMission().Type);

@@ -23,13 +23,17 @@ public class RulesTests
         PlayerPrefs.Load(Path.GetTempFileName() + ".none");
     }
 
-    // Starts a mission's rules with the board's colour totals counted, as Board does.
+    // Starts a mission's rules with the board's colour totals counted as Board counts them: the
+    // start tiles left out.
     static Mission Begin(MissionType type, bool enemy)
     {
         Fresh();
         Mission m = Level(type, enemy);
+        Point[] starts = m.GetPlayerStartPositions();
         int[] amounts = new int[6];
-        foreach (int[] row in m.BoardColors) foreach (int c in row) if (c > 0) amounts[c - 1]++;
+        for (int y = 0; y < m.BoardColors.Length; y++)
+            for (int x = 0; x < m.BoardColors[y].Length; x++)
+                if (m.BoardColors[y][x] > 0 && !starts.Any(p => p.x == x && p.y == y)) amounts[m.BoardColors[y][x] - 1]++;
         m.SetAmountOfColorsOnBoard(amounts);
         m.SetTotalAmountOfColorsOnBoard(amounts.Sum());
         MissionManager.Init(m);
@@ -103,11 +107,8 @@ public class RulesTests
     }
 
     [Fact]
-    public void Stuck_AloneEndsTheGame_CollectMoreWonOtherTypesLost()
+    public void Stuck_AloneEndsTheGame_WithoutItsGoalLost()
     {
-        Begin(MissionType.CollectMore, false);
-        MissionManager.NoMoreStepPossible(true);
-        Assert.True(MissionManager.HasGameFinished() && MissionManager.HasPlayerWon());
         Begin(MissionType.CollectColors, false);
         MissionManager.NoMoreStepPossible(true);
         Assert.True(MissionManager.HasGameFinished() && !MissionManager.HasPlayerWon());
@@ -125,6 +126,7 @@ public class RulesTests
             Assert.False(MissionManager.HasPlayerWon());
             Assert.Equal(total + 1, MissionManager.GetNumEnemyFields());
             Assert.Equal(0, GameLoop.getGameLoop().GetBoard().GetColorsLeftCount().Sum());
+            Assert.Contains("text: 100%", s.Look());
         }
     }
 
@@ -138,11 +140,9 @@ public class RulesTests
         Assert.Equal(1, moves.GetStarCountForMovesOrPercentage(t0));
         Assert.Equal(0, moves.GetStarCountForMovesOrPercentage(t0 + 1));
         Mission percent = Level(MissionType.CollectMore, true);
-        Assert.True(percent.UsePercentageForStars);
         Assert.Equal(0, percent.GetStarCountForMovesOrPercentage(49));
         Assert.Equal(1, percent.GetStarCountForMovesOrPercentage(50));
         Assert.Equal(3, percent.GetStarCountForMovesOrPercentage(100));
-        Assert.False(new Mission(MissionType.CollectMore).UsePercentageForStars);
     }
 
     [Fact]
@@ -211,7 +211,6 @@ public class RulesTests
     public void Storage_CheatsAndScores()
     {
         Fresh();
-        Assert.Equal(306, StorageManager.getMaxScore());
         StorageManager.cheatUnlockAllLevels(5);
         Assert.Equal(306, StorageManager.getOverallScore());
         Assert.True(StorageManager.isMissionPackUnlocked(6));

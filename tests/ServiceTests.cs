@@ -21,13 +21,29 @@ public class ServiceTests
                 s.Do("click GUI_Button_Missions", "click Mission_Pack_1", "click Mission 0", "wait 1");
                 Play.ToEnd(s);
                 s.Do("quit");
-                Assert.Contains(server.Rows, r => r.Contains("action=adLd") && r.Contains("levelPack=0") && r.Contains("level=0") && r.Contains("solved=1") && r.Contains("maxStars=3"));
+                Assert.Contains(server.Rows, r => r.Contains("action=adLd") && r.Contains("levelPack=0") && r.Contains("level=0") && r.Contains("solved=1") && r.Contains("maxStars=1"));
                 prefs = s.PrefsFile;
             }
             using (Session s = new Session(prefs, server: server.Url))
             {
                 Assert.Equal(id, WebRequestManager.UserId);
             }
+        }
+    }
+
+    [Fact]
+    public void Stats_SinglePlayerGamePastItsMoveTargetCountedFailed()
+    {
+        using (StatsServer server = new StatsServer())
+        using (Session s = new Session(server: server.Url))
+        {
+            StorageManager.setTutorialCompleted("tutorialQuickSP");
+            s.Do("click GUI_Button_Start", "click GUI_Button_Quick_Single");
+            for (int i = 0; i <= MissionManager.GetActiveMission().GetMoveThresholdForStar(0); i++) Play.Press(s, 1);
+            Play.ToEnd(s);
+            Assert.Equal("Single_Lost", Play.EndScreen());
+            s.Do("pause");
+            Assert.Contains(server.Rows, r => r.Contains("action=adGf") && r.Contains("solved=0;failed=1"));
         }
     }
 

@@ -607,7 +607,7 @@ public class GUIGame : MonoBehaviour {
         else if (currentGameMode.Equals(GameModes.SINGLEPLAYER) || currentGameMode.Equals(GameModes.SINGLEPLAYER_QUICK))
         {
             // Lower is better: a result equal to the target still counts as a win.
-            if (xOfYCount <= yCount)
+            if (hasSinglePlayerWon())
             {
                 bg = prefabSPWon;
 				AudioManager.playWonMusic();
@@ -693,6 +693,10 @@ public class GUIGame : MonoBehaviour {
 
         isEndgame = true;
     }
+
+	public bool hasSinglePlayerWon(){
+		return xOfYCount <= yCount;
+	}
 
 	public void setY(int _y){
 		yCount = _y;

@@ -172,6 +172,7 @@ public static class MissionManager
 				}
 			}
 			board.ForcePaintBoard();
+			PrintScore();
 		}
 
 		if (!gameFinished)
@@ -249,7 +250,9 @@ public static class MissionManager
 	public static void saveLevelStats(int stars, GameModes mode)
 	{
 		LevelStats stats = GetLevelStats(mode);
-		if (playerWon)
+		// A single-player game is solved within its move target, as its end screen shows.
+		bool singlePlayer = mode == GameModes.SINGLEPLAYER || mode == GameModes.SINGLEPLAYER_QUICK;
+		if (singlePlayer ? GUIGame.getInstance().hasSinglePlayerWon() : playerWon)
 		{
 			stats.solved++;
 		}
