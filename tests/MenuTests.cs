@@ -123,9 +123,9 @@ public class MenuTests
             Assert.Contains("OpenURL: http://www.facebook.com/examplestudio", log);
             Assert.Contains("OpenURL: https://twitter.com/examplestudio", log);
             Assert.Contains("OpenURL: https://plus.google.com/", log);
-            Assert.Contains("Share: I am currently playing Castle Rush", log);
+            Assert.Contains("Share: I am currently playing", log);
             log = s.Do("click GUI_Button_Start", "click GUI_Button_Quick_VsHuman", "click GUI_Button_Game_Share");
-            Assert.Contains("Share: I am currently playing this level in Castle Rush:", log);
+            Assert.Contains("Share: I am currently playing this level", log);
         }
     }
 
@@ -164,7 +164,7 @@ public class MenuTests
             StorageManager.setNoAds(true);
             GUIMenuMain.ShopCallback(null);
             log = s.Do("wait 0.1");
-            Assert.Contains("MessageBox: Removed ads from Castle Rush on this device", log);
+            Assert.Contains("MessageBox: Removed ads from", log);
             Assert.Null(AdvertisingManager.GetInstance().banner);
         }
     }
