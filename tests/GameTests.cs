@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +86,58 @@ public class GameTests
     }
 
     [Fact]
+    public void Tutorial_StepForPlayerTwo_WaitsForPlayerTwosMove()
+    {
+        using (Session s = new Session())
+        {
+            s.Do("click GUI_Button_Start", "click GUI_Button_Quick_VsHuman");
+            GameObject go = new GameObject("Tutorial_Test_Step");
+            FinalQuickTutorialStep step = go.AddComponent<FinalQuickTutorialStep>();
+            step.playerOne = false;
+            step.tutType = FinalQuickTutorialStep.QuickTutorialType.SP;
+            step.actionToPerform = new[] { Tile.Type.Roses, Tile.Type.Grass, Tile.Type.Water, Tile.Type.Wheat, Tile.Type.Candy, Tile.Type.Stone };
+            Engine.MakePrefab(go);
+            Tutorial tutorial = new GameObject("Tutorial_Test").AddComponent<Tutorial>();
+            tutorial.steps = new TutorialStep[] { step };
+            TutorialManager.Instance.SetActiveTutorial(tutorial);
+            s.Do("wait 0.1");
+            if (!GameObject.Find("GUI_Button_01_Red").GetComponent<GUIButton>().IsDisabled())
+            {
+                Play.Press(s);
+                Assert.False(StorageManager.hasTutorialCompleted("tutorialQuickSP"));
+            }
+            s.Do("click " + Play.Button(Play.BestColor(Tile.Type.Player2), true));
+            Assert.True(StorageManager.hasTutorialCompleted("tutorialQuickSP"));
+        }
+    }
+
+    [Fact]
+    public void TileArt_MeshesFollowTheirAtlasLayout_MarkersKeepTheirMaterial()
+    {
+        using (Session s = new Session())
+        {
+            TextureAtlas fourPerRow = new TextureAtlas(8, 4, 32, 32, 256, 256, 0, 0);
+            TextureAtlas twoPerRow = new TextureAtlas(8, 2, 32, 32, 256, 256, 0, 0);
+            Assert.Equal(new Vector2(3 * 32 / 256f, 0), fourPerRow.GetMeshForIndex(3).uv[0]);
+            Assert.Equal(new Vector2(32 / 256f, 32 / 256f), twoPerRow.GetMeshForIndex(3).uv[0]);
+
+            // A tile of a type without background: its background quad shows the first tile.
+            Tile prefab = GameLoop.getGameLoop().prefabTile;
+            Tile border = Object.Instantiate(prefab) as Tile;
+            border.SetMaterial(Tile.Type.Border);
+            border.SetMultipatchMode(Tile.PatchMode.SinglePatch);
+            border.SetSinglePatchTileID(0);
+            Mesh background = border.transform.GetChild(border.transform.childCount - 1).GetComponent<MeshFilter>().sharedMesh;
+            Assert.All(background.uv, uv => Assert.True(uv.x >= 0 && uv.y >= 0));
+
+            Tile marker = Object.Instantiate(prefab) as Tile;
+            marker.SetMultipatchMode(Tile.PatchMode.ReachPoint);
+            marker.SetMaterial(Tile.Type.PointToReach);
+            Assert.Same(prefab.reachPointPrefab.renderer.sharedMaterial, marker.transform.GetChild(marker.transform.childCount - 1).renderer.sharedMaterial);
+        }
+    }
+
+    [Fact]
     public void FieldPickers_StartTheirFieldsInTheirMode()
     {
         using (Session s = new Session())
@@ -127,6 +180,9 @@ public class GameTests
             Assert.Equal("Mission_End", Play.EndScreen());
             Assert.False(GameObject.Find("GUI_Button_End_Next").GetComponent<GUIButton>().IsDisabled());
             s.Do("click GUI_Button_End_Next", "wait 1");
+            // The end screen and the splashes are gone, and so are the game's references to them.
+            foreach (string list in new[] { "endGameElements", "endGameTextFields", "uiElements" })
+                Assert.Empty((System.Collections.ICollection)typeof(GUIGame).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GUIGame.getInstance()));
             Assert.Contains("shown: PopUp_PopUpIntro", s.Look());
             Assert.Null(Board.BoardToPaint);
             s.Do("click GUI_Button_PopUp_Continue", "wait 1");

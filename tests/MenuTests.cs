@@ -144,6 +144,7 @@ public class MenuTests
 
             s.Do("click GUI_Button_PromoCode");
             Assert.True(GameObject.Find("Promo_Overlay"));
+            Assert.DoesNotContain("text: FREE-GAME", s.Look());
             Assert.Contains("no object GUI_Button_Promo_OK", s.Do("click GUI_Button_Promo_Cancel", "click GUI_Button_Promo_OK"));
         }
     }

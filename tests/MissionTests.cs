@@ -22,6 +22,11 @@ public class MissionTests
             Assert.Equal(-200, Mathf.RoundToInt(SlideX));
             s.Do("click GUI_Button_Left", "wait 2");
             Assert.Equal(0, Mathf.RoundToInt(SlideX));
+            // A still finger whose touch took no time leaves the map where it is.
+            float x = SlideX;
+            Input.SetTouches(new Touch { phase = TouchPhase.Moved });
+            s.Player.Frames(1);
+            Assert.Equal(x, SlideX);
             s.Do("slide -1000", "wait 2");
             Assert.Equal(-200, Mathf.RoundToInt(SlideX));
             s.Do("flick -20", "wait 2");
@@ -47,6 +52,12 @@ public class MissionTests
             s.Do("wait 0.1");
             Assert.Null(GameObject.Find("Mission_Pack_5/GUI_Buy"));
             Assert.NotNull(GameObject.Find("Mission_Pack_6/GUI_Buy"));
+
+            // The scene loaded again: its own pack buttons are locked by progress.
+            SceneBuilder.Build();
+            s.Do("click GUI_Button_Start", "click GUI_Button_Missions", "wait 1");
+            Assert.False(Off("Mission_Pack_1"));
+            Assert.True(Off("Mission_Pack_2"));
         }
     }
 

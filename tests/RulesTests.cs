@@ -173,6 +173,14 @@ public class RulesTests
             MissionManager.sendLevelData(null);
             string row = Assert.Single(server.Rows);
             Assert.Contains("levelPack=2;level=5;solved=0;failed=2;canceled=1;maxStars=2", row);
+
+            // The caller's callback runs once the answer to a mission row and to a field row is in.
+            int answers = 0;
+            MissionManager.saveLevelStats(1, GameModes.MISSION);
+            MissionManager.saveLevelStats(1, GameModes.VSCOMP_QUICK);
+            MissionManager.sendLevelData(() => answers++);
+            s.Do("wait 0.5");
+            Assert.Equal(2, answers);
         }
     }
 

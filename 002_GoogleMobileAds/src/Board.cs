@@ -388,9 +388,8 @@ public class Board {
 					}
 					else if ((missionBoardColors != null && missionBoardColors[i][j] != 0) || colorsProvided)
 					{
-						// Random.value * 6 + 1 gives a colour from 1 to 6. A value of exactly 1.0
-						// would give 7.
-						int color = (int)System.Math.Floor(Random.value * NUMBER_OF_COLORS + 1);
+						// A colour from 1 to 6.
+						int color = Random.Range(1, NUMBER_OF_COLORS + 1);
 						board[i][j] = color;
 						missionBoardColors[i][j] = color;
 					}
@@ -610,7 +609,7 @@ public class Board {
                 {
                     // The pick is redrawn until it hits a colour present among P1's neighbours.
                     // This ends because hasNeighbourColor guarantees at least one non-zero count.
-                    buttonPressed = (int)(Random.value * NUMBER_OF_COLORS) + 1;
+                    buttonPressed = Random.Range(1, NUMBER_OF_COLORS + 1);
                 }
                 while (colorsCallCount[buttonPressed] == 0);
             }
@@ -943,8 +942,7 @@ public class Board {
         int buttonPressed = 1;
         if (maxColIndices.Count > 0)
         {
-            // Random.value may return 1.0, which would make this index equal to Count.
-            buttonPressed = maxColIndices[(int)(Random.value * maxColIndices.Count)];
+            buttonPressed = maxColIndices[Random.Range(0, maxColIndices.Count)];
         }
         
         TriggerFloodfill(buttonPressed, P2Idx, false);

@@ -148,7 +148,8 @@ public class GUIButton : GUIElement {
             {
                 // Shop button copies the "ShopButton" clip from the shared ScriptContainer object
                 // if it has none of its own. Each lookup is checked because the container or clip
-                // may be absent, in which case no idle animation plays.
+                // may be absent, in which case no idle animation plays; the second check covers
+                // both an own clip and a borrowed one.
                 if (animation["ShopButton"] == null)
                 {
                     GameObject scriptContainer = GameObject.Find("ScriptContainer");
@@ -162,11 +163,14 @@ public class GUIButton : GUIElement {
                                 if (clip != null)
                                 {
                                     animation.AddClip(clip, "ShopButton");
-                                    animation.Play("ShopButton");
                                 }
                             }
                         }
                     }
+                }
+                if (animation["ShopButton"] != null)
+                {
+                    animation.Play("ShopButton");
                 }
             } else
             {

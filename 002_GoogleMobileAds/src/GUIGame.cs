@@ -497,11 +497,10 @@ public class GUIGame : MonoBehaviour {
 			currentMissionPause = null;
 		}
 		
-		// Splash screens are destroyed, but the list is not emptied, so it keeps references to
-		// destroyed objects and grows with each splash.
 		foreach (GameObject uiElement in uiElements) {
 			Destroy(uiElement);
 		}
+		uiElements.Clear();
 		
 		if(elements != null){
 			foreach (KeyValuePair<Elements, GameObject> e in elements) {
@@ -535,13 +534,13 @@ public class GUIGame : MonoBehaviour {
 		foreach (GameObject element in endGameElements) {
 			Destroy(element);
 		}
+		endGameElements.Clear();
         
 		//destroy text fields
 		foreach (TextField tex in endGameTextFields) {
-			// The text fields are destroyed but the lists keep their entries; the same happens
-			// with endGameElements above.
 			tex.Destroy();
 		}
+		endGameTextFields.Clear();
 			
 		if(isEndgame){
 

@@ -132,6 +132,7 @@ public class GUIMenuMissionMapBase : MonoBehaviour
         // Resets to page 0 and stops any running snap before the container is moved back to x = 0.
         pageIndex = 0;
         startSnapping = false;
+        flickOrClick = false;
         resetPage();
 
         // Mission packs reopen on the last chosen pack's page, jumping the container straight to
@@ -193,11 +194,12 @@ public class GUIMenuMissionMapBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Division by a zero touch deltaTime can give infinity; such a move is treated as zero.
+    /// Division by a zero touch deltaTime can give infinity, or NaN for a zero delta; such a move
+    /// is treated as zero.
     /// </summary>
     float clampTouch(float _position)
     {
-        if (float.IsInfinity(_position))
+        if (float.IsInfinity(_position) || float.IsNaN(_position))
             return 0;
         else
             return _position;

@@ -10,7 +10,7 @@ public class GUIMenuPackMission : MonoBehaviour
     /// <summary>
     /// This list contains the mission pack gameObjects. 
     /// </summary>
-    static List<GameObject> missions = new List<GameObject>();
+    List<GameObject> missions = new List<GameObject>();
 	public static Dictionary<GameObject,int> activePackForMission;
 	int activePack = 0;
     public GameObject mission1;

@@ -80,6 +80,7 @@ public class OverlayInput : MonoBehaviour
 	{
         onOkCallback = onOk;
         inputStr = string.Empty;
+		keyboard = null;
 		overlayNameMesh.text = inputStr;
 		userNameInputActive = true;
         guiNameOverlay.SetActive(true);

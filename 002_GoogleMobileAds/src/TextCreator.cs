@@ -46,12 +46,11 @@ public class TextCreator : MonoBehaviour {
     }
 
     /// <summary>
-    /// The accepted set differs from GetCharIndex: '&amp;' has no glyph, and '%' has one but is not
-    /// listed here.
+    /// The accepted set matches the symbol glyphs of GetCharIndex.
     /// </summary>
     public bool IsValidChar(char _char)
     {
-        return _char == '!' || _char == '/' || _char == '?' || _char == '-' || _char == '#' || _char == '&';
+        return _char == '!' || _char == '/' || _char == '?' || _char == '-' || _char == '#' || _char == '%';
     }
 
     public int GetDigitIndex(int _digit)

@@ -58,8 +58,7 @@ public class TextField
     }
 
     /// <summary>
-    /// After Destroy the field is inert; Update and setFontType check IsDestroyed, but
-    /// RendererEnabled would meet a null list.
+    /// After Destroy the field is inert; Update, setFontType and RendererEnabled check IsDestroyed.
     /// </summary>
     public void Destroy()
     {
@@ -246,7 +245,7 @@ public class TextField
         set
         {
             // Changes only on a real toggle, skipping the loop otherwise.
-            if (m_rendererEnabled != value)
+            if (m_rendererEnabled != value && !IsDestroyed)
             {
                 m_rendererEnabled = value;
 

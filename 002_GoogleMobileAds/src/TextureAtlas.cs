@@ -19,7 +19,7 @@ public class TextureAtlas
     string m_cacheString = null;
     /// <summary>
     /// Meshes are shared across atlases through a static table keyed by the cache string, so
-    /// atlases with identical geometry reuse the same UV meshes.
+    /// atlases with identical geometry and layout reuse the same UV meshes.
     /// </summary>
     Dictionary<int, Mesh> m_meshCache = null;
     static Mesh s_sharedBaseMesh = null;
@@ -81,15 +81,15 @@ public class TextureAtlas
     }
 
     /// <summary>
-    /// An index at or past the count wraps to 0. Each tile step adds a 2-pixel border when the
-    /// border flag is set. For example, with tile width 64, offset 0 and border on, column 2 starts
-    /// at pixel 1 + 2*66 = 133.
+    /// An index below 0 or at or past the count wraps to 0. Each tile step adds a 2-pixel border
+    /// when the border flag is set. For example, with tile width 64, offset 0 and border on, column
+    /// 2 starts at pixel 1 + 2*66 = 133.
     /// </summary>
     public Vector2 GetTileOffset( int _index )
     {
         if ( m_count > 0 )
         {
-            if ( _index >= m_count )
+            if ( _index >= m_count || _index < 0 )
             {
                 _index = 0;
             }
@@ -204,6 +204,12 @@ public class TextureAtlas
 
         // boolean to check for a border
         sb.Append( m_pixelBorder );
+
+        // the layout: tiles per row and tile count
+        sb.Append( VALUE_SEPERATOR );
+        sb.Append( m_collumnCount );
+        sb.Append( VALUE_SEPERATOR );
+        sb.Append( m_count );
         
         m_cacheString = sb.ToString();
     }

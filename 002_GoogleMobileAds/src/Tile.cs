@@ -271,7 +271,9 @@ public class Tile : MonoBehaviour {
 			// after a type change.
 			GenerateGeometry();
 			foreach(GameObject display in m_displays) {
-				display.renderer.sharedMaterial = m_sharedMaterial;
+				if(m_patchMode != PatchMode.ReachPoint && m_patchMode != PatchMode.InFrontOfBlackCastle && m_patchMode != PatchMode.InFrontOfWhiteCastle){
+					display.renderer.sharedMaterial = m_sharedMaterial;
+				}
 			}
 		}
 	}

@@ -24,9 +24,9 @@ public class Tutorial : MonoBehaviour {
 		
 	public void ActionPerformed(Tile.Type color, int playerIdx) {
 		if(steps != null && m_stepIndex < steps.Length) {
-			// Only the current step's prefab is tested, not its instance. After the last step
-			// m_currentStep stays null and further actions are ignored.
-			if(steps[m_stepIndex].ActionPerformed(color, playerIdx)) {
+			// The current step's instance is tested, whose Start has set its player. After the last
+			// step m_currentStep stays null and further actions are ignored.
+			if(m_currentStep.ActionPerformed(color, playerIdx)) {
 				Destroy(m_currentStep.gameObject);
 				m_currentStep = null;
 				m_stepIndex++;

@@ -201,6 +201,10 @@ public class WebRequestManager : MonoBehaviour
 		{
 			handleRecieveSendStats(json);
 		}
+		if(callbackMethod != null)
+		{
+		    callbackMethod();
+		}
 	}
 	
 	
@@ -224,6 +228,10 @@ public class WebRequestManager : MonoBehaviour
 		if(json != null && json.GetField("hash") != null && CheckHash(json))
 		{
 			handleRecieveSendStats(json);
+		}
+		if(callbackMethod != null)
+		{
+		    callbackMethod();
 		}
 	}
 	

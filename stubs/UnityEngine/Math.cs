@@ -51,5 +51,8 @@ namespace UnityEngine
         public static float value { get { return (float)rng.NextDouble(); } }
 
         public static float Range(float min, float max) { return min + (max - min) * value; }
+
+        // Whole numbers from min up to max, leaving max out.
+        public static int Range(int min, int max) { return min + (int)((max - min) * rng.NextDouble()); }
     }
 }
