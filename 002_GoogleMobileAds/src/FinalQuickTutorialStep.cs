@@ -16,23 +16,23 @@ public class FinalQuickTutorialStep : TutorialStep {
 			
 	public override void OnActionPerformed () {
 		
-		string fooStorageType = null;
+		string tutorialKey = null;
 		
 		switch(tutType) {
 		case QuickTutorialType.SP:
-			fooStorageType = "tutorialQuickSP";
+			tutorialKey = "tutorialQuickSP";
 			break;
 		case QuickTutorialType.PvP:
-			fooStorageType = "tutorialQuickPvP";
+			tutorialKey = "tutorialQuickPvP";
 			break;
 		case QuickTutorialType.PvE:
-			fooStorageType = "tutorialQuickPvE";
+			tutorialKey = "tutorialQuickPvE";
 			break;
 		}	
 		
 		// An enum value outside the three cases leaves the key null, and nothing is stored.
-		if(fooStorageType != null) {
-			StorageManager.setTutorialCompleted(fooStorageType);
+		if(tutorialKey != null) {
+			StorageManager.setTutorialCompleted(tutorialKey);
 		}
 	}
 }

@@ -263,9 +263,9 @@ public class Tile : MonoBehaviour {
 			
 			// The effect is spawned one small quad up and right of the tile origin, one unit
 			// toward the camera, and removed once its duration has passed.
-			ParticleSystem fooPs = (ParticleSystem)Instantiate(materialChangeEffect, gameObject.transform.position + new Vector3 ( smallPrefab.transform.localScale.x, smallPrefab.transform.localScale.y, -1 ), materialChangeEffect.transform.rotation);
-			fooPs.transform.parent = gameObject.transform;
-			Destroy(fooPs.gameObject, fooPs.duration);
+			ParticleSystem effect = (ParticleSystem)Instantiate(materialChangeEffect, gameObject.transform.position + new Vector3 ( smallPrefab.transform.localScale.x, smallPrefab.transform.localScale.y, -1 ), materialChangeEffect.transform.rotation);
+			effect.transform.parent = gameObject.transform;
+			Destroy(effect.gameObject, effect.duration);
 			
 			// Rebuilding here also resets the mesh choice, so callers must set the tile IDs again
 			// after a type change.
