@@ -129,9 +129,7 @@ public class InAppBillingPlugin : MonoBehaviour {
 
 	public bool GetProductPrice(string productId)
 	{
-		bool imnotsure = false;
-		imnotsure = pluginClass.CallStatic<bool> ("getProductTitle", new object[] {productId});
-		return imnotsure;
+		return pluginClass.CallStatic<bool> ("getProductTitle", new object[] {productId});
 	}
 
 	public bool HasPurchasedProduct(string productId)

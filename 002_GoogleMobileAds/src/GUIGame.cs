@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// In-game overlay for one running level: counters for the current mode, mission goals, splash

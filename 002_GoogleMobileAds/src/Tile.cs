@@ -243,7 +243,7 @@ public class Tile : MonoBehaviour {
 		
 		// Rows grow downward and the drawing starts one row height below the origin. Z falls by
 		// 0.1 per col+row step, so cells further right and further down are drawn in front.
-		Vector3 genTranslation = new Vector3((float)m_col * m_gridWidth, -1.0f * ((float)m_row * m_gridHeight + m_gridHeight), ((float)_col + (float)_row) * Tile.Z_FACTOR);
+		Vector3 genTranslation = new Vector3(m_col * m_gridWidth, -1.0f * (m_row * m_gridHeight + m_gridHeight), (_col + _row) * Tile.Z_FACTOR);
 		gameObject.transform.localPosition = genTranslation;
 	}
 	
@@ -252,7 +252,7 @@ public class Tile : MonoBehaviour {
 		m_col = _col;
 		m_row = _row;
 		
-		Vector3 genTranslation = new Vector3((float)m_col * m_gridWidth, -1.0f * ((float)m_row * m_gridHeight + m_gridHeight), ((float)_zpos) * Tile.Z_FACTOR);
+		Vector3 genTranslation = new Vector3(m_col * m_gridWidth, -1.0f * (m_row * m_gridHeight + m_gridHeight), _zpos * Tile.Z_FACTOR);
 		gameObject.transform.localPosition = genTranslation;
 	}
 	
@@ -280,8 +280,8 @@ public class Tile : MonoBehaviour {
 	
 	public Vector2 GetBoardDimension(int _rows, int _cols)
 	{
-		float x = (float)_cols * bigPrefab.transform.localScale.x;
-		float y = (float)_rows * smallPrefab.transform.localScale.y * 2;		
+		float x = _cols * bigPrefab.transform.localScale.x;
+		float y = _rows * smallPrefab.transform.localScale.y * 2;		
 		return new Vector2(x,y);	
 	}
 	
