@@ -558,7 +558,7 @@ public class Board {
                     listCount--;
                     Expand(currentPoint, playerIdx);
                 } 
-                else if (board[currentPoint.y][currentPoint.x] > 6)
+                else if (board[currentPoint.y][currentPoint.x] > LAST_COLOR)
                 {
                     activeNeighbours[playerIdx].RemoveAt(i);
                     listCount--;
@@ -588,7 +588,7 @@ public class Board {
         int amountMaxIterations = 100;		// Increased it from 20 to 100 cause was too strict for really hard levels
         for (int i = 0; !MissionManager.HasGameFinished() && i <= amountMaxIterations; i++)
         {
-            int[] colorsCallCount = new int[7];
+            int[] colorsCallCount = new int[NUMBER_OF_COLORS + 1];
             int buttonPressed = 1;
             bool hasNeighbourColor = false;
             for (int j = 0; j < activeNeighbours[P1Idx].Count; j++)
@@ -858,7 +858,7 @@ public class Board {
 
                 int nextPackNo = GUIMenuPackMission.getInstance().ActivePack + 1;
                 // The last level in a pack unlocks the first level in the next pack
-                if (levelId >= 15 && nextPackNo < 6)
+                if (levelId >= MissionManager.NORMAL_LEVELS && nextPackNo < MissionManager.NUM_MISSION_PACKS)
                 {
                     levelId = 0;
                     if (levelId >= StorageManager.getUnlockedLevel(nextPackNo))
@@ -897,7 +897,7 @@ public class Board {
             {
                 Point neighbour = activeNeighbours[i][j];
                 // Delete the neighbour if it's a collected neighbour
-                if (this.board[neighbour.y][neighbour.x] > 6)
+                if (this.board[neighbour.y][neighbour.x] > LAST_COLOR)
                 {
                     activeNeighbours[i].RemoveAt(j);
                 }
@@ -1566,25 +1566,25 @@ public class Board {
 		Tile.Type type = Tile.Type.Empty;
 			switch (_input)
 			{
-			case 1:  
+			case RED:  
 				type = Tile.Type.Roses; break;
-			case 2:  
+			case GREEN:  
 				type = Tile.Type.Grass; break;
-			case 3:  
+			case BLUE:  
 				type = Tile.Type.Water; break;
-			case 4:  
+			case YELLOW:  
 				type = Tile.Type.Wheat; break;
-			case 5:
+			case PINK:
 				type = Tile.Type.Candy; break;
-			case 6:
+			case BROWN:
 				type = Tile.Type.Stone; break;			
-			case 8:  
+			case P1:  
 				type = Tile.Type.Player1; break;
-			case 9:  
+			case P2:  
 				type = Tile.Type.Player2; break;				
-			case 10:  
+			case BORDER:  
 				type = Tile.Type.Border; break;
-			case 11:  
+			case POINT_TO_REACH:  
 				type = Tile.Type.PointToReach; break;
 			}
 			
@@ -1722,30 +1722,30 @@ public class Board {
 	{
 		// The extra levels 15 and 16 need every normal level of the pack at 2 or 3 stars
 		// respectively.
-		return (currLevel+1 == 15 && StorageManager.hasEveryNormalLevelXStars (MissionManager.GetActiveMission().LevelPack, 2)) ||
+		return (currLevel+1 == MissionManager.NORMAL_LEVELS && StorageManager.hasEveryNormalLevelXStars (MissionManager.GetActiveMission().LevelPack, 2)) ||
 				(currLevel+1 == 16 && StorageManager.hasEveryNormalLevelXStars (MissionManager.GetActiveMission().LevelPack, 3));
 	}
     
     private static bool IsNextLevelPackAvailable(int currLevel, int maxLevel, int nextLevelPack)
     {
         // Pack 6 does not exist, so reaching it only requires a score on the current level.
-        return (nextLevelPack < 6 && StorageManager.getUnlockedLevel(nextLevelPack) >= 0) ||
-                (nextLevelPack == 6 && StorageManager.getScore(MissionManager.GetActiveMission().LevelPack, currLevel) > 0);     
+        return (nextLevelPack < MissionManager.NUM_MISSION_PACKS && StorageManager.getUnlockedLevel(nextLevelPack) >= 0) ||
+                (nextLevelPack == MissionManager.NUM_MISSION_PACKS && StorageManager.getScore(MissionManager.GetActiveMission().LevelPack, currLevel) > 0);     
     }
     
     private static bool IsLastLevelAndNextPossible(int currLevel, int maxLevel, int nextLevelPack)
     {
-        return currLevel+1 >= 15 && currLevel+1 <= 17 && IsNextLevelPackAvailable(currLevel, maxLevel, nextLevelPack);
+        return currLevel+1 >= MissionManager.NORMAL_LEVELS && currLevel+1 <= 17 && IsNextLevelPackAvailable(currLevel, maxLevel, nextLevelPack);
     }
     
     private static bool IsNotLastLevelInPack(int currLevel, int maxLevel)
     {
-        return currLevel+1 < 15 && currLevel < maxLevel;
+        return currLevel+1 < MissionManager.NORMAL_LEVELS && currLevel < maxLevel;
     }
 
 	public List<int> GetColorsLeftCount() {
-		List<int> colorCount = new List<int>(6);
-		for (int i = 0; i < 6; i++) {
+		List<int> colorCount = new List<int>(NUMBER_OF_COLORS);
+		for (int i = 0; i < NUMBER_OF_COLORS; i++) {
 			colorCount.Add(0);
 		}
 		for (int i = 0; i < board.Length; i++) {

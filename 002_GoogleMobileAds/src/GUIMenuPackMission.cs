@@ -149,7 +149,7 @@ public class GUIMenuPackMission : MonoBehaviour
         int tempOverallScore = StorageManager.getOverallScore();
 
         // Only the six pack buttons are checked; a negative unlocked level disables a pack.
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < MissionManager.NUM_MISSION_PACKS; i++)
         {
             int tempUnlockedLevel = StorageManager.getUnlockedLevel(i);
             if (tempUnlockedLevel >= 0)

@@ -28,8 +28,8 @@ public class GameLoop : MonoBehaviour {
 
         // Packs 1 to 5 unlock once the previous pack's unlocked level reaches 15. A negative value
         // marks a locked pack, so an already unlocked pack is never reset to level 0.
-        for (int packNr=1; packNr<6; packNr++) {
-            if (StorageManager.getUnlockedLevel(packNr) < 0 && StorageManager.getUnlockedLevel(packNr-1) >= 15) {
+        for (int packNr=1; packNr<MissionManager.NUM_MISSION_PACKS; packNr++) {
+            if (StorageManager.getUnlockedLevel(packNr) < 0 && StorageManager.getUnlockedLevel(packNr-1) >= MissionManager.NORMAL_LEVELS) {
                 StorageManager.setUnlockedLevel(packNr, 0);
             }
         }

@@ -260,7 +260,7 @@ public class StorageManager : MonoBehaviour {
 	}
 	
 	public static void cheatUnlockAllLevelOfPackWithRandomStarCount(int pack) {
-		for(int i=0; i<15; i++) {
+		for(int i=0; i<MissionManager.NORMAL_LEVELS; i++) {
 			setInt(getScoreKey(pack, i), (int)(UnityEngine.Random.value*3f)+1);
 		}
 		setUnlockedLevel(pack, 14);

@@ -102,16 +102,16 @@ public class Tile : MonoBehaviour {
 		float x = smallPrefab.transform.localScale.x / 2.0f;
 		float y = smallPrefab.transform.localScale.y / 2.0f;
 		
-		m_translations[0] = new Vector3(x,y,0.0f);
-		m_translations[1] = new Vector3(3.0f * x,y,0.0f);
-		m_translations[2] = new Vector3(x,3.0f * y,0.0f);
-		m_translations[3] = new Vector3(3.0f * x,3.0f * y,0.0f);
-		m_translations[4] = new Vector3(bigPrefab.transform.localScale.x / 2.0f,bigPrefab.transform.localScale.y / 2.0f);
-        m_translations[5] = new Vector3(x, 2.0f * y, 0.0f);
-        m_translations[6] = new Vector3(3.0f * x, 2.0f * y, 0.0f);
+		m_translations[BottomLeft] = new Vector3(x,y,0.0f);
+		m_translations[BottomRight] = new Vector3(3.0f * x,y,0.0f);
+		m_translations[TopLeft] = new Vector3(x,3.0f * y,0.0f);
+		m_translations[TopRight] = new Vector3(3.0f * x,3.0f * y,0.0f);
+		m_translations[SinglePatch] = new Vector3(bigPrefab.transform.localScale.x / 2.0f,bigPrefab.transform.localScale.y / 2.0f);
+        m_translations[CastleBottomLeft] = new Vector3(x, 2.0f * y, 0.0f);
+        m_translations[CastleBottomRight] = new Vector3(3.0f * x, 2.0f * y, 0.0f);
         // The upper castle pieces get a small positive z so they sit behind the lower pieces.
-        m_translations[7] = new Vector3(x, 4.0f * y, 0.05f);
-        m_translations[8] = new Vector3(3.0f * x, 4.0f * y, 0.05f);
+        m_translations[CastleTopLeft] = new Vector3(x, 4.0f * y, 0.05f);
+        m_translations[CastleTopRight] = new Vector3(3.0f * x, 4.0f * y, 0.05f);
 		
 		// One grid row is two small quads high, so neighbouring rows line up with the quadrant
 		// layout.
@@ -162,25 +162,25 @@ public class Tile : MonoBehaviour {
 		Quaternion t_rot = gameObject.transform.localRotation;
 		
 		if(m_patchMode == PatchMode.MultiPatch || m_patchMode == PatchMode.Street) {
-			GameObject display = (GameObject)Instantiate(smallPrefab, m_translations[0] + t_pos, t_rot);
+			GameObject display = (GameObject)Instantiate(smallPrefab, m_translations[BottomLeft] + t_pos, t_rot);
 			m_displays.Add(display);		
 			
-			display = (GameObject)Instantiate(smallPrefab, m_translations[1] + t_pos, t_rot);
+			display = (GameObject)Instantiate(smallPrefab, m_translations[BottomRight] + t_pos, t_rot);
 			m_displays.Add(display);		
 			
-			display = (GameObject)Instantiate(smallPrefab, m_translations[2] + t_pos, t_rot);
+			display = (GameObject)Instantiate(smallPrefab, m_translations[TopLeft] + t_pos, t_rot);
 			m_displays.Add(display);		
 			
-			display = (GameObject)Instantiate(smallPrefab, m_translations[3] + t_pos, t_rot);
+			display = (GameObject)Instantiate(smallPrefab, m_translations[TopRight] + t_pos, t_rot);
 			m_displays.Add(display);		
 		}
 		else if(m_patchMode == PatchMode.SinglePatch) {
-			GameObject display = (GameObject)Instantiate(bigPrefab, m_translations[4] + t_pos, t_rot);
+			GameObject display = (GameObject)Instantiate(bigPrefab, m_translations[SinglePatch] + t_pos, t_rot);
 			m_displays.Add(display);
             if (useNewSingleTileMechanic) {
                 // The second quad is offset by Z_FACTOR in x and y and pushed back in z, so it
                 // lies behind the first one as its background.
-                display = (GameObject)Instantiate(bigPrefab, ((m_translations[0] *2.0f) + t_pos) + new Vector3(Z_FACTOR, Z_FACTOR, 0.1f), t_rot);
+                display = (GameObject)Instantiate(bigPrefab, ((m_translations[BottomLeft] *2.0f) + t_pos) + new Vector3(Z_FACTOR, Z_FACTOR, 0.1f), t_rot);
                 m_displays.Add(display);
                 // Scaled 0.2 larger than two small quads so that it shows as a border around the
                 // front quad.
@@ -188,16 +188,16 @@ public class Tile : MonoBehaviour {
             }
 		}
 		else if(m_patchMode == PatchMode.Castle) {			
-			GameObject display = (GameObject)Instantiate(bigCastlePrefab, m_translations[5] + t_pos, t_rot);
+			GameObject display = (GameObject)Instantiate(bigCastlePrefab, m_translations[CastleBottomLeft] + t_pos, t_rot);
 			m_displays.Add(display);		
 			
-			display = (GameObject)Instantiate(bigCastlePrefab, m_translations[6] + t_pos, t_rot);
+			display = (GameObject)Instantiate(bigCastlePrefab, m_translations[CastleBottomRight] + t_pos, t_rot);
 			m_displays.Add(display);		
 			
-			display = (GameObject)Instantiate(bigCastlePrefab, m_translations[7] + t_pos, t_rot);
+			display = (GameObject)Instantiate(bigCastlePrefab, m_translations[CastleTopLeft] + t_pos, t_rot);
 			m_displays.Add(display);		
 			
-			display = (GameObject)Instantiate(bigCastlePrefab, m_translations[8] + t_pos, t_rot);
+			display = (GameObject)Instantiate(bigCastlePrefab, m_translations[CastleTopRight] + t_pos, t_rot);
 			m_displays.Add(display);		
 		}	
 		
@@ -205,19 +205,19 @@ public class Tile : MonoBehaviour {
 		// display at all.
 		if(m_patchMode == PatchMode.ReachPoint) {
 			if(reachPointPrefab != null) {
-				GameObject dispObj = (GameObject)Instantiate(reachPointPrefab, m_translations[4] + t_pos, t_rot);
+				GameObject dispObj = (GameObject)Instantiate(reachPointPrefab, m_translations[SinglePatch] + t_pos, t_rot);
 				m_displays.Add(dispObj);
 			}
 		}
 		else if(m_patchMode == PatchMode.InFrontOfBlackCastle) {
 			if(inFrontOfBlackCastlePrefab != null) {
-				GameObject dispObj = (GameObject)Instantiate(inFrontOfBlackCastlePrefab, m_translations[4] + t_pos, t_rot);
+				GameObject dispObj = (GameObject)Instantiate(inFrontOfBlackCastlePrefab, m_translations[SinglePatch] + t_pos, t_rot);
 				m_displays.Add(dispObj);
 			}			
 		}
 		else if(m_patchMode == PatchMode.InFrontOfWhiteCastle) {
 			if(inFrontOfWhiteCastlePrefab != null) {
-				GameObject dispObj = (GameObject)Instantiate(inFrontOfWhiteCastlePrefab, m_translations[4] + t_pos, t_rot);
+				GameObject dispObj = (GameObject)Instantiate(inFrontOfWhiteCastlePrefab, m_translations[SinglePatch] + t_pos, t_rot);
 				m_displays.Add(dispObj);
 			}				
 		}
@@ -325,16 +325,16 @@ public class Tile : MonoBehaviour {
 			
 	        MeshFilter meshFilter = null;
 	        
-	        meshFilter = (MeshFilter)m_displays[2].GetComponent("MeshFilter");
+	        meshFilter = (MeshFilter)m_displays[TopLeft].GetComponent("MeshFilter");
 	        meshFilter.sharedMesh = m_textureAtlas.GetMeshForIndex(_topLeft); 
 	        
-	        meshFilter = (MeshFilter)m_displays[3].GetComponent("MeshFilter");
+	        meshFilter = (MeshFilter)m_displays[TopRight].GetComponent("MeshFilter");
 	        meshFilter.sharedMesh = m_textureAtlas.GetMeshForIndex(_topRight);
 	        
-	        meshFilter = (MeshFilter)m_displays[0].GetComponent("MeshFilter");
+	        meshFilter = (MeshFilter)m_displays[BottomLeft].GetComponent("MeshFilter");
 	        meshFilter.sharedMesh = m_textureAtlas.GetMeshForIndex(_bottomLeft);
 	        
-	        meshFilter = (MeshFilter)m_displays[1].GetComponent("MeshFilter");
+	        meshFilter = (MeshFilter)m_displays[BottomRight].GetComponent("MeshFilter");
 	        meshFilter.sharedMesh = m_textureAtlas.GetMeshForIndex(_bottomRight);
 	    }
 	}		
