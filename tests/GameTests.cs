@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8-11 and 15: quick games, field pickers, pause menu and end screen.
+// Quick games, field pickers, pause menu and end screen.
 public class GameTests
 {
     static Board Board { get { return GameLoop.getGameLoop().GetBoard(); } }

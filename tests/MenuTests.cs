@@ -3,7 +3,7 @@ using GoogleMobileAds.Common;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-7 and 16: start, menus, info, sound, links, promo code, shop and ads.
+// Start, menus, info, sound, links, promo code, shop and ads.
 public class MenuTests
 {
     static StandInAdClient Banner { get { return (StandInAdClient)AdvertisingManager.GetInstance().banner; } }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12-14: the mission map, the level select and missions played to their end.
+// The mission map, the level select and missions played to their end.
 public class MissionTests
 {
     static float SlideX { get { return GameObject.Find("Slide_Container").transform.position.x; } }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: mission goals, the stuck rule, stars, level statistics, storage.
+// The game rules: mission goals, the stuck rule, stars, level statistics, storage.
 public class RulesTests
 {
     static Mission Level(MissionType type, bool enemy)

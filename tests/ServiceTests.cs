@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17 and 18: the stats server through its stand-in on loopback, and the billing inventory.
+// The stats server through its stand-in on loopback, and the billing inventory.
 public class ServiceTests
 {
     [Fact]
