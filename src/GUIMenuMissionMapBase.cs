@@ -217,15 +217,15 @@ public class GUIMenuMissionMapBase : MonoBehaviour
                 Vector2 tempDelta = (((Touch)data.CurrentValue).deltaPosition * (Time.deltaTime / ((Touch)data.CurrentValue).deltaTime))/8.0f;
                 slideContainer.transform.Translate(clampTouch(tempDelta.x), 0.0f, 0.0f);  
 
-                GameObject temp = getPack(currentPack);
-                float buttonTemp = clampTouch(((Touch)data.CurrentValue).deltaPosition.x * (Time.deltaTime / ((Touch)data.CurrentValue).deltaTime));
-                if (temp != null)
+                GameObject pack = getPack(currentPack);
+                float slideDeltaX = clampTouch(((Touch)data.CurrentValue).deltaPosition.x * (Time.deltaTime / ((Touch)data.CurrentValue).deltaTime));
+                if (pack != null)
                 {
                     // A drag faster than 5 units marks the pack's buttons as sliding so lifting
                     // the finger does not count as a click.
-                    if (buttonTemp > 5.0f || buttonTemp < -5.0f)
+                    if (slideDeltaX > 5.0f || slideDeltaX < -5.0f)
                     {
-                        Component[] fields = temp.GetComponentsInChildren(typeof(GUIButton));
+                        Component[] fields = pack.GetComponentsInChildren(typeof(GUIButton));
                         if (fields != null && fields.Length > 0)
                         {
                             foreach (Component tempField in fields)
@@ -249,10 +249,10 @@ public class GUIMenuMissionMapBase : MonoBehaviour
                     movePage();
                 }
 
-                GameObject temp = getPack(currentPack);
-                if (temp != null)
+                GameObject pack = getPack(currentPack);
+                if (pack != null)
                 {
-                    Component[] buttons = temp.GetComponentsInChildren(typeof(GUIButton));
+                    Component[] buttons = pack.GetComponentsInChildren(typeof(GUIButton));
                     if (buttons != null && buttons.Length > 0)
                     {
                         foreach (Component tempButton in buttons)
@@ -280,10 +280,10 @@ public class GUIMenuMissionMapBase : MonoBehaviour
                     movePage();
                 }
                 flickOrClick = true;
-                GameObject temp = getPack(currentPack);
-                if (temp != null)
+                GameObject pack = getPack(currentPack);
+                if (pack != null)
                 {
-                    Component[] buttons = temp.GetComponentsInChildren(typeof(GUIButton));
+                    Component[] buttons = pack.GetComponentsInChildren(typeof(GUIButton));
                     if (buttons != null && buttons.Length > 0)
                     {
                         foreach (Component tempButton in buttons)
